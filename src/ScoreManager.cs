@@ -36,6 +36,8 @@ public class ScoreManager : MonoBehaviour
     {
         EventManager.OnGameStart += OnGameStart;
         EventManager.OnGameOver += OnGameOver;
+        // A restart ends the run first, so its best is kept before the next run reads it.
+        EventManager.OnRestart += OnGameOver;
         EventManager.OnRestart += OnGameStart;
         PlayGamesPlatform.Activate();
         Auth();
