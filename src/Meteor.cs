@@ -44,6 +44,9 @@ public class Meteor : FauxGravityBody
 
     void OnGameOver()
     {
+        // A meteor still in flight frees its spawn point, as its crater would have.
+        if (gameObject.activeSelf)
+            MeteorSpawner.Instance.FreeSpawnPoint(Spawn);
         // The projector is parented back before despawn so it goes into the pool together with the
         // meteor.
         ProjHolder.transform.parent = transform;
