@@ -46,7 +46,7 @@ public class MathTests
         centre.position = new Vector3(1, 2, 3);
         var points = Math.CreateCircle(2, 4, centre);
         Assert.Equal(new[] { 0f, 90f, 180f, 270f }, System.Array.ConvertAll(points, p => p.angle));
-        Assert.Equal((new Vector3(1, 4, 3) - points[0].pos).magnitude, 0, 4);
-        Assert.Equal((new Vector3(1, 2, 5) - points[1].pos).magnitude, 0, 4);
+        Assert.Equal(0, (new Vector3(1, 4, 3) - points[0].pos).magnitude, 4);
+        Assert.Equal(0, (new Vector3(1, 2, 5) - points[1].pos).magnitude, 4);
     }
 }
