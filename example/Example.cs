@@ -11,7 +11,7 @@ using UnityEngine.UI;
 public static class Example
 {
     const int PlanetLayer = 8;
-    public static ScoreManager Score;
+    static ScoreManager Score;
 
     static T Add<T>(string name, Transform parent = null) where T : Component
     {
