@@ -30,6 +30,8 @@ public class MathTests
         Assert.True(Math.InOnCameraView(cam, obj));
         obj.position = new Vector3(20, 0, 10);
         Assert.False(Math.InOnCameraView(cam, obj));
+        obj.position = new Vector3(1, 1, -10);
+        Assert.False(Math.InOnCameraView(cam, obj));
     }
 
     [Fact]

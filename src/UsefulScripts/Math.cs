@@ -34,10 +34,11 @@ namespace UsefulScripts
 
         public static bool InOnCameraView(Camera cam, Transform obj)
         {
-            Vector2 v = cam.WorldToViewportPoint(obj.position);
+            Vector3 v = cam.WorldToViewportPoint(obj.position);
             Debug.Log(v);
-            // The bounds are strict, so a point exactly on the viewport edge counts as outside.
-            return (v.x > 0 && v.x < 1) && (v.y > 0 && v.y < 1);
+            // The bounds are strict, so a point exactly on the viewport edge counts as outside. A point
+            // behind the camera (z not above 0) is outside too.
+            return v.z > 0 && (v.x > 0 && v.x < 1) && (v.y > 0 && v.y < 1);
         }
 
         /// <summary>
