@@ -183,7 +183,7 @@ public class GUIManager : MonoBehaviour
         var seq = DOTween.Sequence().SetUpdate(true);
         seq.Append(mainCam.DOLocalMoveZ(0, 2).SetEase(Ease.OutBack));
         seq.Join(DOTween.To(() => Time.timeScale, x => Time.timeScale = x, 1, 1f))
-            .SetEase(Ease.OutSine).SetUpdate(true).PrependCallback(() =>
+            .SetEase(Ease.OutSine).SetUpdate(true).AppendCallback(() =>
         {
             isCameraBusy = false;
         });
