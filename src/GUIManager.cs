@@ -193,8 +193,8 @@ public class GUIManager : MonoBehaviour
         DeathScreen.interactable = true;
         isCameraBusy = true;
         // The camera pulls back to z -8 while timeScale drops to 0 within half a second, freezing
-        // play behind the death menu.
-        var seq = DOTween.Sequence().SetUpdate(true);
+        // play behind the death menu. A restart or second chance kills it through this transform.
+        var seq = DOTween.Sequence().SetUpdate(true).SetTarget(transform);
         ShowDeathMenu(true);
         seq.Append(mainCam.DOLocalMoveZ(-8, 1));
         seq.Join(DOTween.To(() => Time.timeScale, x => Time.timeScale = x, 0, .5f));
