@@ -117,10 +117,10 @@ public class MeteorSpawner : MonoBehaviour
 
         for (int i = 0; i < spawnMeshPoints.Count; i++)
         {
-            SpawnPoint pos = new SpawnPoint(spawnMeshPoints[i], true, i);
+            SpawnPoint point = new SpawnPoint(spawnMeshPoints[i], true, i);
 
-            spawnStructPoints.Add(pos);
-            freeSpawns.Add(pos);
+            spawnStructPoints.Add(point);
+            freeSpawns.Add(point);
         }
     }
 
@@ -132,15 +132,15 @@ public class MeteorSpawner : MonoBehaviour
             return new SpawnPoint(Vector3.zero, false, -1);
         }
 
-        int id = UnityEngine.Random.Range(0, freeSpawns.Count);
+        int index = UnityEngine.Random.Range(0, freeSpawns.Count);
 
-        SpawnPoint pos = freeSpawns[id];
+        SpawnPoint point = freeSpawns[index];
         // Remove compares the fields of the struct, so points with equal pos and id count as the
         // same point.
-        freeSpawns.Remove(pos);
-        busySpawns.Add(pos);
+        freeSpawns.Remove(point);
+        busySpawns.Add(point);
 
-        return pos;
+        return point;
     }
 
     /// <summary>

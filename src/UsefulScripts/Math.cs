@@ -66,20 +66,19 @@ namespace UsefulScripts
         public static CirclePointInfo[] CreateCircle(float Radius, int PointsAmount, Transform Center)
         {
             var arr = new CirclePointInfo[PointsAmount];
-            var c = 0.0f;
-            var d = 0.0f;
-            var f = 0.0f;
-            var g = Radius;
+            var y = 0.0f;
+            var z = 0.0f;
+            var angle = 0.0f;
             for (int i = 0; i < PointsAmount; i++)
             {
-                d = Center.position.z + (Mathf.Sin(Mathf.Deg2Rad * f) * g);
-                c = Center.position.y + (Mathf.Cos(Mathf.Deg2Rad * f) * g);
-                var b = Center.position.x;
+                z = Center.position.z + (Mathf.Sin(Mathf.Deg2Rad * angle) * Radius);
+                y = Center.position.y + (Mathf.Cos(Mathf.Deg2Rad * angle) * Radius);
+                var x = Center.position.x;
 
-                arr[i].pos = new Vector3(b, c, d);
-                arr[i].angle = f;
+                arr[i].pos = new Vector3(x, y, z);
+                arr[i].angle = angle;
 
-                f += 360f / PointsAmount;
+                angle += 360f / PointsAmount;
             }
 
             return arr;
