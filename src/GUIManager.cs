@@ -313,8 +313,7 @@ public class GUIManager : MonoBehaviour
             // t advances by the frame's share of time. With time=0.5 and 1/60s frames, t reaches 1
             // after about 30 frames.
             t += Time.unscaledDeltaTime * 1 / time;
-            var newAlpha = Mathf.Lerp(startAlpha, targetAlpha, t);
-            CG.alpha = newAlpha;
+            CG.alpha = Mathf.Lerp(startAlpha, targetAlpha, t);
             yield return new WaitForEndOfFrame();
         }
     }

@@ -69,8 +69,7 @@ public class Meteor : FauxGravityBody
         // previous spawn is used again.
         if (Physics.Raycast(new Ray(transform.position, Vector3.zero - transform.position), out hit, Mathf.Infinity, Mask))
         {
-            Quaternion rot = Quaternion.FromToRotation(transform.up, hit.normal);
-            craterRot = rot;
+            craterRot = Quaternion.FromToRotation(transform.up, hit.normal);
             craterPos = hit.point;
         }
         ProjHolder.rotation = craterRot;
